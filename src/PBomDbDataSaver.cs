@@ -1,5 +1,4 @@
 using Jalnovik.EDS.ExcelAddIn.Business.Base;
-using Jalnovik.EDS.ExcelAddIn.Core.Excel;
 using Jalnovik.EGI.PlatformService.Contract.Dto;
 
 namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Jalnovik.EDS.ExcelAddIn.Business.Base;
 using Jalnovik.EDS.ExcelAddIn.Business.Base.LogicTable;
-using Jalnovik.EDS.ExcelAddIn.Core.AppException;
 using Jalnovik.EDS.ExcelAddIn.Core.Const;
 using Jalnovik.EDS.ExcelAddIn.DataEntity.PBom;
 

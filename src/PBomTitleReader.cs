@@ -1,5 +1,4 @@
 using Jalnovik.EDS.ExcelAddIn.Business.Base;
-using Jalnovik.EDS.ExcelAddIn.Core.AppException;
 using Jalnovik.EDS.ExcelAddIn.DataEntityBase;
 
 namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
