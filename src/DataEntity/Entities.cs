@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Xml.Serialization;
 using Jalnovik.EDS.ExcelAddIn.Business.Base;
 using Jalnovik.EDS.ExcelAddIn.DataEntityBase;
@@ -101,6 +102,17 @@ namespace Jalnovik.EDS.ExcelAddIn.DataEntity.PBom
         /// <summary>
         /// The rows of a sub-part merged over several rows, one child each; null for a single row.
         /// </summary>
+        [XmlIgnore]
         public List<SubPartInfo> SubPartInfoList { get; set; }
+
+        /// <summary>
+        /// SubPartInfoList in the XML, where a list would load as empty instead of null.
+        /// </summary>
+        [XmlArray("SubPartInfoList")]
+        public SubPartInfo[] SubPartInfoArray
+        {
+            get { return SubPartInfoList?.ToArray(); }
+            set { SubPartInfoList = value?.ToList(); }
+        }
     }
 }
