@@ -185,6 +185,11 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
             List<SubPartInfo> temp = new List<SubPartInfo>();
             foreach (SubPartInfo part in partInfo.PartInfos)
             {
+                // A row with neither its own condition nor a sub-list adds no condition.
+                if (part.SubPartInfoList == null && (part.Condition == null || part.Condition.Count <= 0))
+                {
+                    continue;
+                }
                 int i = 0;
                 if (part.SubPartInfoList == null)
                 {

@@ -149,11 +149,10 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
             }
 
 
-            // The Formula range is read without a null check. If it yields null, the list is only
-            // created when a PropFormula config exists.
+            // If the Formula range yields null, an empty list is kept for the formulas added below.
             configList = ret.GetRangeConfigByFindName("Formula");
 
-            ret.Formulas = ret.GetEntityListFromCache<FormulaEntity>(configList);
+            ret.Formulas = ret.GetEntityListFromCache<FormulaEntity>(configList) ?? new List<FormulaEntity>();
 			
 			configList2 = ret.GetRangeConfigListByFindName("PropFormula");
             // PropFormula rows from all ranges are gathered first and sorted once more below, so
@@ -229,6 +228,12 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
             var datafieldInfos = ret.ConfigList.Where(p => p.RangeFullInfo.AssociateRange == "SubPartInfo" && p.RangeFullInfo.IsFix == 0).ToList();
             foreach (var partInfo in ret.PartInfos)
             {
+                // Without a SubPartInfo range a part has no sub-parts.
+                if (subInfoConfigs == null)
+                {
+                    partInfo.PartInfos = new List<SubPartInfoBase>();
+                    continue;
+                }
                 // Attaches the first SubPartInfo config to the PartInfo configs before reading.
                 // This runs again for every part.
                 ret.CheckAttachRangeConfig(subInfoConfigs[0], partInfoConfigs);

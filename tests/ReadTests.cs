@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Linq;
 using Jalnovik.EDS.ExcelAddIn.Business.PBOM;
 using Jalnovik.EDS.ExcelAddIn.DataEntity.PBom;
+using Velririx.EDS.EPD.File.Data;
 using Xunit;
 
 namespace PBom.Tests
@@ -10,7 +11,16 @@ namespace PBom.Tests
     {
         static PBomSingleEntity Read(params (int Line, string Text)[] edits)
         {
+            return Read(new string[0], edits);
+        }
+
+        static PBomSingleEntity Read(string[] droppedRanges, params (int Line, string Text)[] edits)
+        {
             var saver = SampleSheet.Open(edits);
+            foreach (var range in droppedRanges)
+            {
+                FileData.Instance.RangeConfigInfoCollections.Remove(range);
+            }
             saver.ReadExcelData();
             var entity = new PBomEntity(saver.ExcelApplication);
             entity.ReaderTest();
@@ -57,6 +67,15 @@ namespace PBom.Tests
             var pbom = Read((24, ",,S1,A,M-01,Motor A,1,,12,Red"));
 
             Assert.Equal(new Point(27, 29), pbom.PartInfos.Single().RowRange);
+        }
+
+        [Fact]
+        public void ASheetWithoutFormulaOrSubPartRangesStillReads()
+        {
+            var pbom = Read(new[] { "Formulas", "PropFormulas1", "PropFormulas2", "SubParts" });
+
+            Assert.Equal(new[] { "PartPropAssignDic(5)" }, pbom.Formulas.Select(p => p.PropertyName));
+            Assert.All(pbom.PartInfos, p => Assert.Empty(p.PartInfos));
         }
     }
 }
