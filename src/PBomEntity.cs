@@ -164,12 +164,6 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
                 {
                     if (config2 != null)
                     {
-                        if (ret.Formulas == null)
-                        {
-                            ret.Formulas = new List<FormulaEntity>();
-
-                        }
-
                         var list = ret.GetEntityListFromCache<FormulaEntity>(config2);
                         if (list != null)
                         {
