@@ -106,13 +106,13 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
                     case RealignType.NoNeed:
                         continue;
                     case RealignType.OneSelOne:
-                        RealignDateOneSelOne(partInfo);
+                        RealignDataOneSelOne(partInfo);
                         break;
                     case RealignType.OneSelTwo:
-                        RealignDateOneSelTwo(partInfo);
+                        RealignDataOneSelTwo(partInfo);
                         break;
                     case RealignType.OneSelThree:
-                        RealignDateOneSelThree(partInfo);
+                        RealignDataOneSelThree(partInfo);
                         break;
                     case RealignType.MultiSel:
                         RealignDataMultiSel(partInfo);
@@ -126,7 +126,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
             }
         }
 
-        private void RealignDateOneSelOne(PartInfo partInfo)
+        private void RealignDataOneSelOne(PartInfo partInfo)
         {
             // Row 0 is kept and takes the first condition of every row, in order; all later rows
             // are then removed from the end so indexes stay valid.
@@ -232,7 +232,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
         /// <summary>
         /// Expects every row to have at least three sub-entries; fewer throws an index error.
         /// </summary>
-        private void RealignDateOneSelThree(PartInfo partInfo)
+        private void RealignDataOneSelThree(PartInfo partInfo)
         {
             SubPartInfo subPartInfo1 = new SubPartInfo();
             SubPartInfo subPartInfo2 = new SubPartInfo();
@@ -261,7 +261,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
         /// <summary>
         /// Expects every row to have at least two sub-entries; fewer throws an index error.
         /// </summary>
-        private void RealignDateOneSelTwo(PartInfo partInfo)
+        private void RealignDataOneSelTwo(PartInfo partInfo)
         {
             SubPartInfo subPartInfo1 = new SubPartInfo();
             SubPartInfo subPartInfo2 = new SubPartInfo();
