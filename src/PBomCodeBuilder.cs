@@ -109,8 +109,6 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
 
             foreach (var pnFun in compiler.Compile(listEnt, FunSelectSubPart.Body))
             {
-                // Rows sharing this part's key value; the list is not used further below.
-                var list1 = listEnt.Where(p => compiler.IfElseKey.FetchValue(p) as string == pnFun.Key).ToList(); //Get the alternative key
                 VBFunction fun3 = pnFun.Value;
                 var compiler2 = new CompileEntityBase<PartInfo>(entCfg.RangeFullInfo.Name);
                 compiler2.BomVariable = new VBBom();
@@ -122,7 +120,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
 
                 // Each sub-part row gets its own sub, which is added to the class and called from
                 // the part's function in row order.
-                foreach (SubPartInfo subInfo in partInfo.PartInfos.Cast<SubPartInfo>().ToList())
+                foreach (SubPartInfo subInfo in partInfo.PartInfos)
                 {
                     var fun4 = GenPartNoSubFunOne(subInfo);
                     if (fun4 != null)
@@ -176,9 +174,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
 
         string GenFunctionName(string prefix, EntityBase entity)
         {
-            var ent = entity as EntityBase;
             // Example: prefix SetSubPartInfo with rows 12 to 15 gives SetSubPartInfor12tor15.
-            return string.Format("{0}r{1}tor{2}", prefix, ent.RowRange.X, ent.RowRange.Y);
+            return string.Format("{0}r{1}tor{2}", prefix, entity.RowRange.X, entity.RowRange.Y);
         }
     }
 }

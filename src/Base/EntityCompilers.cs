@@ -69,7 +69,6 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.Base
         public VBVariable BomOwner { get; set; }
         public List<T> ValueList { get; set; }
         public T CurrentObject { get; set; }
-        public CompileAttribute IfElseKey { get; private set; }
 
         /// <summary>
         /// The start of the names of the rows' subs.
@@ -78,7 +77,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.Base
 
         protected void FindIfElseKey(out CompileAttribute ifElseKey)
         {
-            ifElseKey = IfElseKey = CompileAttribute.Find(typeof(T)).First();
+            ifElseKey = CompileAttribute.Find(typeof(T)).First();
         }
 
         /// <summary>
