@@ -22,7 +22,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
 
         const string strDrwaing = "Drawing";
 
-        const FileTypeFlag FileType = (FileTypeFlag)510;
+        const FileTypeFlag FileType = FileTypeFlag.PBom;
 
         private EditorInterface editor;
        
@@ -56,15 +56,14 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
 
             try
             {
-                ExcelEntityRead read = new ExcelEntityRead(editor.RangeConfigInfo, (Dictionary<string, object>)editor.CacheReadedData);
+                ExcelEntityRead read = new ExcelEntityRead(editor.RangeConfigInfo, editor.CacheReadedData);
 
-                // The double cast through object lets a list of the wrong entity type throw
-                // InvalidCastException here, which the catch below reports with a localized
-                // message.
-                listPart = (List<PartInfo>)(object)read.GetDataEntity(strPart); 
-                listBom = (List<SubPartInfo>)(object)read.GetDataEntity(strBOM);
+                // A list of the wrong entity type throws InvalidCastException here, which the
+                // catch below reports with a localized message.
+                listPart = (List<PartInfo>)read.GetDataEntity(strPart); 
+                listBom = (List<SubPartInfo>)read.GetDataEntity(strBOM);
 
-                List<TitleCAEntity> listTitle = (List<TitleCAEntity>)(object)read.GetDataEntity(strTitle);
+                List<TitleCAEntity> listTitle = (List<TitleCAEntity>)read.GetDataEntity(strTitle);
 
                 // Only the title block is required: a null or empty title list stops the read,
                 // while null part or sub-part lists are kept as they are.
