@@ -52,9 +52,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PBOM
             }
             //按需读取，现在是读取别人提供的condition,
             //如果是合并行，拆分星map.
-            if (TempRowEntity is SubPartInfo)
+            if (TempRowEntity is SubPartInfo sp)
             {
-                var sp = TempRowEntity as SubPartInfo;
                 // Splitting happens only when the table produced more than one result row. A
                 // single row keeps its condition as it is.
                 if (sp.Condition != null && reader.YTableResultRows.Count > 1)
